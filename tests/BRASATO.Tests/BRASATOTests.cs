@@ -40,6 +40,9 @@ namespace BRASATO.Tests
             Assert.Equal("Script difference", different.Message);
             Assert.Contains("SELECT 1 AS a", different.Script1);
             Assert.Contains("SELECT 2 AS a", different.Script2);
+
+            // What a string literal holds is no comment, bracket or white space to leave out.
+            Assert.False(Procedure("db1", "PRINT '--- step 1 ---'").CompareSchema(Procedure("db2", "PRINT '--- step 2 ---'")).IsIdentical);
         }
 
         [Fact]
@@ -55,6 +58,8 @@ namespace BRASATO.Tests
             Assert.False(different.IsIdentical);
             Assert.Equal("Script difference", different.Message);
             Assert.Contains("SELECT 2 AS a", different.Script2);
+
+            Assert.False(View("db1", "SELECT a FROM t WHERE a LIKE '[a-c]%'").CompareSchema(View("db2", "SELECT a FROM t WHERE a LIKE 'a-c%'")).IsIdentical);
         }
 
         [Fact]
@@ -79,6 +84,7 @@ namespace BRASATO.Tests
             string commented = "SELECT 1 AS a -- first\n/* second\nline */ FROM t";
             Assert.True(Procedure("db1", "SELECT 1 AS a FROM t").CompareSchema(Procedure("db2", commented)).IsIdentical);
             Assert.False(Procedure("db1", "SELECT 1 AS a FROM t").CompareSchema(Procedure("db2", commented), checkComments: true).IsIdentical);
+            Assert.True(Procedure("db1", "SELECT 1 AS a FROM t").CompareSchema(Procedure("db2", "/* old:\nSELECT 2 /* two */ AS a\n*/ SELECT 1 AS a FROM t")).IsIdentical);
         }
 
         [Fact]
@@ -86,6 +92,8 @@ namespace BRASATO.Tests
         {
             Assert.True(View("db1", "SELECT [a] FROM [dbo].[t]").CompareSchema(View("db2", "SELECT a FROM dbo.t")).IsIdentical);
             Assert.False(View("db1", "SELECT [a] FROM [dbo].[t]").CompareSchema(View("db2", "SELECT a FROM dbo.t"), checkBrackets: true).IsIdentical);
+            // A quote in a comment that counts starts no string literal.
+            Assert.True(View("db1", "-- don't\nSELECT [a] FROM t WHERE b = 'c'").CompareSchema(View("db2", "-- don't\nSELECT a FROM t WHERE b = 'c'"), checkComments: true).IsIdentical);
         }
 
         [Fact]
@@ -100,6 +108,7 @@ namespace BRASATO.Tests
         {
             Assert.True(Procedure("db1", "SELECT 1 AS a").CompareSchema(Procedure("db2", "  SELECT\t1\r\n\r\n   AS a  \r\n")).IsIdentical);
             Assert.False(Procedure("db1", "SELECT 1 AS a").CompareSchema(Procedure("db2", "SELECT 1AS a")).IsIdentical);
+            Assert.False(Procedure("db1", "SELECT 'a  b' AS a").CompareSchema(Procedure("db2", "SELECT 'a b' AS a")).IsIdentical);
         }
     }
 }
