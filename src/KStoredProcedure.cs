@@ -10,8 +10,8 @@ namespace BRASATO
         {
             ScriptingOptions so = new ScriptingOptions { DriAll = true };
 
-            string script1 = string.Join(Environment.NewLine, sp1.Script(so).Cast<string>().Select(s => s.ToString()).AsEnumerable());
-            string script2 = string.Join(Environment.NewLine, sp2.Script(so).Cast<string>().Select(s => s.ToString()).AsEnumerable());
+            string script1 = string.Join(Environment.NewLine, sp1.Script(so).Cast<string>());
+            string script2 = string.Join(Environment.NewLine, sp2.Script(so).Cast<string>());
 
             bool isOk = BRASATOCompareHelper.CompareScript(script1, script2, ignoreCaseSensitive, checkComments, checkBrackets);
 

@@ -10,10 +10,10 @@ namespace BRASATO
         {
             ScriptingOptions so = new ScriptingOptions();
             so.DriAll = true;
-            string script1 = string.Join(Environment.NewLine, v1.Script(so).Cast<string>().Select(s=>s.ToString()));
-            string script2 = string.Join(Environment.NewLine, v2.Script(so).Cast<string>().Select(s=>s.ToString()));
+            string script1 = string.Join(Environment.NewLine, v1.Script(so).Cast<string>());
+            string script2 = string.Join(Environment.NewLine, v2.Script(so).Cast<string>());
 
-            if (BRASATO.BRASATOCompareHelper.CompareScript(script1, script2, ignoreCaseSensitive, checkComments, checkBrackets))
+            if (BRASATOCompareHelper.CompareScript(script1, script2, ignoreCaseSensitive, checkComments, checkBrackets))
             {
                 return new BRASATOCompareInfo() { IsIdentical = true, Message = string.Empty, Script1 = script1, Script2 = script2 };
             }

@@ -126,7 +126,7 @@ namespace BRASATO.Resources
                 { "VERSIONING_STATE","Internal use only." },
                 { "VERSIONING_STATE_CHANGE","Internal use only." },
                 { "KTM_VIRTUAL_CLOCK","Internal use only." }
-            ,};
+            };
         }
 
     }
