@@ -18,13 +18,19 @@ namespace BRASATO
         {
             if (!checkComments)
             {
-                script = Regex.Replace(script, LiteralOrComment, m => m.Value.StartsWith("'") ? m.Value : " ", RegexOptions.Singleline);
+                script = OutsideLiterals(script, string.Empty, text => " ");
             }
             if (!checkBrackets)
             {
-                script = Regex.Replace(script, LiteralOrComment + @"|[\[\]]", m => m.Value.StartsWith("'") ? m.Value : m.Value.Replace("[", string.Empty).Replace("]", string.Empty), RegexOptions.Singleline);
+                script = OutsideLiterals(script, @"|[\[\]]", text => text.Replace("[", string.Empty).Replace("]", string.Empty));
             }
-            return Regex.Replace(script, LiteralOrComment + @"|\s+", m => m.Value.StartsWith("'") ? m.Value : Regex.Replace(m.Value, @"\s+", " "), RegexOptions.Singleline).Trim();
+            return OutsideLiterals(script, @"|\s+", text => Regex.Replace(text, @"\s+", " ")).Trim();
+        }
+
+        // Applies the rule to each comment and to each other match of the pattern; string literals stay as they are.
+        private static string OutsideLiterals(string script, string pattern, Func<string, string> rule)
+        {
+            return Regex.Replace(script, LiteralOrComment + pattern, m => m.Value.StartsWith("'") ? m.Value : rule(m.Value), RegexOptions.Singleline);
         }
     }
 }
